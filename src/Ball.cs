@@ -119,7 +119,7 @@ public class Ball : MonoBehaviour
                         if (int.Parse(transform.tag.Replace("Ball", "")) == 8)
                         {
                             GameManager.Instance.blackBallPotted = true;
-                            GameManager.Instance.OnLost(isTimeout: true);
+                            GameManager.Instance.OnLost(forceLose: true);
                             DisableBall();
                             return;
                         }
@@ -147,7 +147,7 @@ public class Ball : MonoBehaviour
                     }
                     else
                     {
-                        GameManager.Instance.triesText.SetTriesLeft(GameManager.Instance.triesLeft - 1, playSound: false, animate: true);
+                        GameManager.Instance.triesText.SetTriesLeft(GameManager.Instance.triesLeft - 1, flash: true);
                     }
                 }
 
@@ -162,7 +162,7 @@ public class Ball : MonoBehaviour
                 if (GameManager.Instance.HasAnotherBallAlive(true))
                 {
                     GameManager.Instance.blackBallPotted = true;
-                    GameManager.Instance.OnLost(isTimeout: true);
+                    GameManager.Instance.OnLost(forceLose: true);
                 }
                 else
                 {

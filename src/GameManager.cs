@@ -131,12 +131,13 @@ public class GameManager : MonoBehaviour
   {
     gameRunning = true;
 
-    // This saves the level's sibling position before the other children are removed.
+    // This saves the level's index. On a retry the other children are already removed, so the
+    // sibling position would read 0.
     for (int i = 0; i < levelEditorData.transform.childCount; i++)
     {
       if (levelEditorData.transform.GetChild(i) == level.transform)
       {
-        PlayerPrefs.SetInt("LevelIndex", i);
+        PlayerPrefs.SetInt("LevelIndex", currentLevelIndex);
       }
     }
     Onboarding.Instance.OnStartedLevel(PlayerPrefs.GetInt("LevelIndex", 0));

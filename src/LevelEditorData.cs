@@ -12,7 +12,7 @@ public class LevelEditorData : MonoBehaviour
     public void SaveLevels()
   {
         // This overwrites levels.json, relative to the working directory, each time it runs.
-        using (StreamWriter writer = new StreamWriter("Assets\\Resources\\levels.json"))
+        using (StreamWriter writer = new StreamWriter("Assets/Resources/levels.json"))
         {
             // Inactive levels are included too, in hierarchy order, so the JSON entries follow the
             // level order.
