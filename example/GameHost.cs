@@ -71,8 +71,10 @@ public static class GameHost
                     Engine.Run(Number(a[1]));
                     break;
                 case "trigger":
-                    GameObject other = Need(a[2]);
-                    Need(a[1]).SendMessage("OnTriggerEnter", other.GetComponent<Collider>());
+                    // A has entered B: it stands where B is.
+                    GameObject entering = Need(a[1]), other = Need(a[2]);
+                    entering.transform.position = new Vector3(other.transform.position.x, other.transform.position.y, entering.transform.position.z);
+                    entering.SendMessage("OnTriggerEnter", other.GetComponent<Collider>());
                     Engine.Frame();
                     break;
                 case "collide":
