@@ -68,7 +68,7 @@ public class RuleTests : GameTest
         Assert.Equal(("Retry", false), (Text("ResultOKText"), Obj("ResultMessage2").activeSelf));
         Assert.Equal((0, 8), (Pref("LevelScore8"), Pref("ReachedLevel")));
         Run("click ResultOK", "wait 2");
-        Assert.Equal((false, 3, 0, false), (Shown("ResultWindow"), GameManager.Instance.triesLeft, GameProgressBar.Instance.score, Find<Ball>("Ball1").poted));
+        Assert.Equal((false, 3, 0, false, 8), (Shown("ResultWindow"), GameManager.Instance.triesLeft, GameProgressBar.Instance.score, Find<Ball>("Ball1").poted, Pref("LevelIndex")));
         Run("trigger Ball1 Pot1", "send GameManager OnLost", "wait 0.1");
         Assert.Equal(("Congratulations!", 3, 9), (Text("ResultMessage"), Pref("LevelScore8"), Pref("ReachedLevel")));
     }
@@ -117,7 +117,11 @@ public class RuleTests : GameTest
         Start();
         Run("click SettingsButton", "click LangLeft");
         Assert.Equal((1, "Leicht"), (Pref("LanguageIndex"), Text("Difficulty")));
-        Run("click LangRight");
+        // The next start opens in the saved language.
+        Engine.Reset();
+        GameHost.Setup();
+        Assert.Equal("Leicht", Text("Difficulty"));
+        Run("click SettingsButton", "click LangRight");
         Assert.Equal((0, "Easy", "flag_english"), (Pref("LanguageIndex"), Text("Difficulty"), Sprite("Flag")));
     }
 }

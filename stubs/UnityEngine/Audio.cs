@@ -19,9 +19,8 @@ namespace UnityEngine
         public float volume = 1;
         public float pitch = 1;
         public bool mute;
-        // The last clip started by Play or PlayOneShot and the time it started, for the host to show what sounds.
+        // The last clip started by Play or PlayOneShot.
         public AudioClip lastPlayed;
-        public float lastPlayedTime = -1;
         float endTime = -1;
 
         // True from Play until Stop or until the clip's length has passed.
@@ -48,7 +47,6 @@ namespace UnityEngine
             if (played != null)
             {
                 lastPlayed = played;
-                lastPlayedTime = Time.time;
             }
         }
     }

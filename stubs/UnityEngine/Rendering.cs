@@ -39,21 +39,7 @@ namespace UnityEngine
     {
         public List<Vector3> positions = new List<Vector3> { Vector3.zero, Vector3.zero };
 
-        public int positionCount
-        {
-            get { return positions.Count; }
-            set
-            {
-                while (positions.Count < value)
-                {
-                    positions.Add(Vector3.zero);
-                }
-                positions.RemoveRange(value, positions.Count - value);
-            }
-        }
-
         public void SetPosition(int index, Vector3 position) => positions[index] = position;
-        public Vector3 GetPosition(int index) => positions[index];
     }
 
     public class Material : Object
