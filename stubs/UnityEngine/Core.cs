@@ -102,7 +102,6 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool inScene, kept;
-        internal long id;
         private bool active = true;
 
         public string tag = "Untagged";
@@ -117,7 +116,6 @@ namespace UnityEngine
         internal GameObject(string name, bool rect)
         {
             objectName = name;
-            id = ++Engine.counter;
             inScene = !Engine.prefabMode;
             if (inScene) Engine.sceneObjects.Add(this);
             transform = rect ? new RectTransform() : new Transform();
