@@ -337,7 +337,7 @@ public static class Scenes
         return c;
     }
 
-    // The cue shop (both scenes) with the cue list; the last entry is the end marker that the shop leaves out.
+    // The cue shop (both scenes) with the cue list; the last cue's price (141) fills the star bar.
     static Button Shop(Transform top, float x)
     {
         Engine.prefabMode = true;
@@ -351,7 +351,7 @@ public static class Scenes
         shop.rowPrefab = row;
         shop.content = UI("ShopContent", shop.transform, 0, 0).transform;
         shop.shopFade = Img("ShopFade", canvas, 0, 0, "fade", typeof(CanvasGroup), typeof(HideCanvasGroupOnStart), typeof(Animator)).GetComponent<Animator>();
-        string[] names = { "Beginner", "Oak", "Maple", "Carbon", "Gold", "Dragon", "Legend", "End" };
+        string[] names = { "Beginner", "Oak", "Maple", "Carbon", "Gold", "Dragon", "Legend", "Master" };
         int[] prices = { 0, 6, 15, 30, 50, 80, 110, 141 };
         for (int i = 0; i < names.Length; i++)
         {

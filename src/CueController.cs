@@ -314,9 +314,6 @@ public class CueController : MonoBehaviour
         }
 
         Vector3 rotation = (GameManager.Instance.balls[minIdx].transform.position - cueHolder.transform.position);
-        // The offset is read in the target ball's local space, so that ball's own rotation changes
-        // the angle.
-        rotation = GameManager.Instance.balls[minIdx].transform.InverseTransformDirection(rotation);
         float yRotation = (Mathf.Atan2(rotation.y, rotation.x) * 180 / Mathf.PI) + 180;
         SetRotation(yRotation);
     }
@@ -446,6 +443,7 @@ public class CueController : MonoBehaviour
             }
             else wrongBallIndicator.SetActive(false);
 
+            aimingAtBall = null;
             lineRenderer2.enabled = false;
             lineRenderer3.enabled = false;
 
@@ -453,12 +451,12 @@ public class CueController : MonoBehaviour
             {
                 var absolute = ((Vector2)hitInfo.normal).ToAbsolute();
                 // Only a near axis-aligned normal (one component over 0.9, the other under 0.1)
-                // gets a bounce line. Any other cushion hit clears bumperBounceDirection.
+                // gets a bounce line. Any other cushion hit clears both bounce directions.
                 if ((absolute.x > 0.9f && absolute.y < 0.1f) || (absolute.x < 0.1f && absolute.y > 0.9f))
                 {
                     DrawBumperLine(endPosition);
                 }
-                else bumperBounceDirection = null;
+                else bumperBounceDirection = bounceDirection = null;
 
                 return;
             }
@@ -469,6 +467,7 @@ public class CueController : MonoBehaviour
             }
 
             bumperBounceDirection = null;
+            bounceDirection = null;
         }
     }
 

@@ -43,7 +43,7 @@ public class CueShop : MonoBehaviour
 
     private void PopulateShop()
     {
-        for (int i = 0; i < initialCueDatas.Count-1; i++)
+        for (int i = 0; i < initialCueDatas.Count; i++)
         {
             GameObject obj = Instantiate(rowPrefab, Vector2.zero, Quaternion.identity, content);
 
@@ -124,6 +124,7 @@ public class CueShop : MonoBehaviour
     {
         if (GetIndexOfCue(cue) == selectedCueIndex) return;
 
+        cue.data.bought = true;
         cues[GetIndexOfCue(cue)].data = cue.data;
 
         bool[] cuesBought = new bool[cues.Count];

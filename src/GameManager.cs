@@ -197,6 +197,9 @@ public class GameManager : MonoBehaviour
     PowerupManager.Instance.DisableAllPowerups();
 
     blackBallPotted = false;
+    pottedBallThisTurnCount = 0;
+    pottedWhiteThisTurn = false;
+    ResetMultiplier();
 
     SmoothCueRotation.Instance.mouseDown = false;
     ShotPowerScript.Instance.mouseDown = false;

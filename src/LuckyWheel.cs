@@ -249,7 +249,7 @@ public class LuckyWheel : MonoBehaviour
             );
         }
 
-        DateTime now = DateTime.Today;
+        DateTime now = DateTime.Now;
         PlayerPrefs.SetInt("LastTimeWheelUsed", now.DayOfYear);
         PlayerPrefs.SetString("LastTimeWheelUsedHour", now.TimeOfDay.ToString());
 

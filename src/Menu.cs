@@ -85,10 +85,16 @@ public class Menu : MonoBehaviour
         lastContentX = scrollContent.position.x;
     }
 
+    void OnDestroy()
+    {
+        if (PlayerData.Instance != null)
+            PlayerData.Instance.ReachedNewCueHandler -= OnNewCueReached;
+    }
+
     void OnNewCueReached()
     {
-        // Unity's overloaded null check catches a destroyed menu. The handler is never
-        // unsubscribed here, so it can still be called after the menu is gone.
+        // Unity's overloaded null check catches a destroyed menu. OnDestroy unsubscribes the
+        // handler, so it is not called after the menu is gone.
         if (this == null)
         {
             return;
@@ -97,7 +103,7 @@ public class Menu : MonoBehaviour
         bool newCueUnlocked = false;
 
         // Every cue whose star requirement is met gets marked unlocked. The shop mark shows only
-        // if at least one cue was unlocked for the first time.
+        // if at least one cue was unlocked for the first time, and is left as it is otherwise.
         for (int i = 0; i < CueShop.Instance.cues.Count; i++)
         {
             if (CueShop.Instance.cues[i].data.stars > PlayerData.Instance.Stars)
@@ -109,7 +115,7 @@ public class Menu : MonoBehaviour
             PlayerPrefs.SetInt("CueUnlocked_" + i, 1);
         }
 
-        SetReviewedCueInShop(newCueUnlocked ? 0 : 1);
+        if (newCueUnlocked) SetReviewedCueInShop(0);
     }
 
     public void UpdateShopExclamationMark()

@@ -81,6 +81,9 @@ public class MenuProgressBar : MonoBehaviour
 
     void OnDestroy()
     {
+        PlayerData.Instance.StarsChangedHandler -= UpdateValue;
+        PlayerData.Instance.ReachedNewCueHandler -= OnReachedNewCue;
+
         if (originalStars > PlayerData.Instance.Stars)
         {
             PlayerData.Instance.Stars = originalStars;

@@ -27,7 +27,7 @@ public class MultiplierText : MonoBehaviour
 
     /// <summary>
     /// Only a rise plays a flash, and the shown text waits for Event_UpdateText from that clip. A
-    /// lower or equal value is written at once and leaves the stored multiplier unchanged.
+    /// lower or equal value is written at once and stored, so the next rise from it flashes.
     /// </summary>
     public void SetMultiplier(int mult, bool longAnim = false)
     {
@@ -41,6 +41,7 @@ public class MultiplierText : MonoBehaviour
         }
         else
         {
+            multiplier = mult;
             text.text = mult + "x";
         }
     }

@@ -3,7 +3,7 @@ using TMPro;
 
 public class PowerupManager : MonoBehaviour {
     public static PowerupManager Instance { get; private set; }
-    public static readonly int DEFAULT_AMOUNT;
+    public static readonly int DEFAULT_AMOUNT = 5;
 
 
     private int amount_MoveBall = 5;

@@ -78,6 +78,8 @@ public class ResultWindow : MonoBehaviour {
         btnText.text = won ? "OK" : "Retry";
         if (!won) {
             btnText.GetComponent<Localize>().SetTerm("Retry");
+        } else {
+            btnText.GetComponent<Localize>().SetTerm("OK");
         }
 
         StartCoroutine(OpenC(won));

@@ -24,7 +24,7 @@ public class GameTests : GameTest
         Assert.False(Find<TMPro.TextMeshProUGUI>("Pot1Text").enabled);
         Assert.Equal(("table_red", "border_gold"), (Sprite("Table"), Sprite("Cushion1")));
         Near(5 * 53.4f, ((RectTransform)Obj("TriesText").transform).anchoredPosition.y);
-        Assert.Equal(("2", "0", "star_empty"), (Text("MoveBallCount"), Text("PowerShotCount"), Sprite("ProgressStar1")));
+        Assert.Equal(("2", "5", "star_empty"), (Text("MoveBallCount"), Text("PowerShotCount"), Sprite("ProgressStar1")));
     }
 
     [Fact]
@@ -71,6 +71,8 @@ public class GameTests : GameTest
         Near(new Vector3((steps + 3) * 0.008f / 0.05f, 0, 0), Find<Rigidbody>("WhiteBall").velocity, 0.001f);
         Assert.Equal("shot", Obj("WhiteBall").GetComponents<AudioSource>().Last().lastPlayed.name);
         Assert.Equal(("Hide", false), (Find<Animator>("PowerPanel").state, Obj("CueHolder").activeSelf));
+        // The target ball has turned while rolling; the aim follows its position alone.
+        Obj("Ball1").transform.rotation = Quaternion.Euler(0, 90, 0);
         Run("wait 4");
         Assert.Equal(("Show", true), (Find<Animator>("PowerPanel").state, Obj("CueHolder").activeSelf));
         Vector3 white = Obj("WhiteBall").transform.position, ball = Obj("Ball1").transform.position;

@@ -72,11 +72,11 @@ public class MenuTests : GameTest
         Run("click ShopButton");
         Assert.True(Shown("ShopWindow"));
         Assert.False(Obj("ShopExclamation").activeSelf);
-        Assert.Equal("Gold", Text("Name", "CueRow5"));
+        Assert.Equal(("Gold", "Master"), (Text("Name", "CueRow5"), Text("Name", "CueRow8")));
         Assert.Equal((6, 4), (Stat("CueRow5", "Force"), Stat("CueRow5", "Aim")));
         Run("click CueRow2", "click ShopClose");
         Assert.Equal(1, Pref("SelectedCue"));
-        Assert.Matches("^1[01]{6}$", PlayerPrefs.GetString("CuesBought"));
+        Assert.Equal("11000000", PlayerPrefs.GetString("CuesBought"));
         Assert.False(Shown("ShopWindow"));
 
         Run("click Card1", "wait 1");
@@ -122,7 +122,7 @@ public class MenuTests : GameTest
             won = Enumerable.Range(1, 6).Select(i => Find<LuckyWheelItem>("WheelItem" + i)).OrderBy(i => Vector2.Distance(pointer, i.mark.position)).First();
             Assert.Equal("LuckyWheelSuckItem", won.GetComponent<Animation>().playing);
         }
-        Assert.Equal(won.amount, Pref("pwrp_" + (won.powerupType + 1) + "_amount"));
+        Assert.Equal(PowerupManager.DEFAULT_AMOUNT + won.amount, Pref("pwrp_" + (won.powerupType + 1) + "_amount"));
         Assert.True(Shown("PrizeWindow"));
         Assert.Equal(new[] { "prize_moveball", "prize_powershot", "prize_unlockholes" }[won.powerupType], Sprite("PrizeImage"));
         Assert.Matches(@"^11:59:\d\d$", Text("SpinButtonText"));

@@ -60,17 +60,17 @@ public class RuleTests : GameTest
     public void Loss_NoTriesLeftFailsDespiteScore_RetryReloads_UnforcedLossWithAStarPasses()
     {
         Play(9, "SeenOnboarding_MULTIPLIER", 1);
+        Shoot();
+        Shoot();
         Shoot(0.1f);
         Run("trigger Ball1 Pot1", "wait 4");
-        Shoot();
-        Shoot();
         Assert.True(Shown("ResultWindow") && Obj("ResultLose").activeSelf);
         Assert.Equal(("Retry", false), (Text("ResultOKText"), Obj("ResultMessage2").activeSelf));
         Assert.Equal((0, 8), (Pref("LevelScore8"), Pref("ReachedLevel")));
         Run("click ResultOK", "wait 2");
-        Assert.Equal((false, 3, 0, false, 8), (Shown("ResultWindow"), GameManager.Instance.triesLeft, GameProgressBar.Instance.score, Find<Ball>("Ball1").poted, Pref("LevelIndex")));
+        Assert.Equal((false, 3, 0, false, 8, "1x"), (Shown("ResultWindow"), GameManager.Instance.triesLeft, GameProgressBar.Instance.score, Find<Ball>("Ball1").poted, Pref("LevelIndex"), Text("MultiplierText")));
         Run("trigger Ball1 Pot1", "send GameManager OnLost", "wait 0.1");
-        Assert.Equal(("Congratulations!", 3, 9), (Text("ResultMessage"), Pref("LevelScore8"), Pref("ReachedLevel")));
+        Assert.Equal(("Congratulations!", 100, 3, 9), (Text("ResultMessage"), GameProgressBar.Instance.score, Pref("LevelScore8"), Pref("ReachedLevel")));
     }
 
     [Fact]
