@@ -444,6 +444,7 @@ public class CueController : MonoBehaviour
             else wrongBallIndicator.SetActive(false);
 
             aimingAtBall = null;
+            bounceDirection = null;
             lineRenderer2.enabled = false;
             lineRenderer3.enabled = false;
 
@@ -451,12 +452,12 @@ public class CueController : MonoBehaviour
             {
                 var absolute = ((Vector2)hitInfo.normal).ToAbsolute();
                 // Only a near axis-aligned normal (one component over 0.9, the other under 0.1)
-                // gets a bounce line. Any other cushion hit clears both bounce directions.
+                // gets a bounce line. Any other cushion hit clears bumperBounceDirection.
                 if ((absolute.x > 0.9f && absolute.y < 0.1f) || (absolute.x < 0.1f && absolute.y > 0.9f))
                 {
                     DrawBumperLine(endPosition);
                 }
-                else bumperBounceDirection = bounceDirection = null;
+                else bumperBounceDirection = null;
 
                 return;
             }
@@ -467,7 +468,6 @@ public class CueController : MonoBehaviour
             }
 
             bumperBounceDirection = null;
-            bounceDirection = null;
         }
     }
 

@@ -87,8 +87,7 @@ public class Menu : MonoBehaviour
 
     void OnDestroy()
     {
-        if (PlayerData.Instance != null)
-            PlayerData.Instance.ReachedNewCueHandler -= OnNewCueReached;
+        PlayerData.Instance.ReachedNewCueHandler -= OnNewCueReached;
     }
 
     void OnNewCueReached()
